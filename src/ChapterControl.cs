@@ -120,9 +120,10 @@ public class ChapterControl : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log(e);            
-            // On any load failure the first child of the object named by
-            // JsonParserScript.chapterName is shown, and the story still starts below.
-            GameObject.Find(JsonParserScript.chapterName).transform.GetChild(0).gameObject.SetActive(true);
+            // With no chapter in Resources, the chapter imported under JsonParserScript.chapterName
+            // is played instead, and the story still starts below.
+            currentChapter = GameObject.Find(JsonParserScript.chapterName);
+            currentChapter.GetComponent<ChapterScript>().ContinueChapter(lastPassage);
         }
         AdManager.HideBanner();
         MainMenuScript.Instance.StartStory();
@@ -162,7 +163,8 @@ public class ChapterControl : MonoBehaviour
         catch (Exception e)
         {
             Debug.Log(e);          
-            GameObject.Find(JsonParserScript.chapterName).transform.GetChild(0).gameObject.SetActive(true);
+            currentChapter = GameObject.Find(JsonParserScript.chapterName);
+            currentChapter.GetComponent<ChapterScript>().StartOver();
         }
         MainMenuScript.Instance.StartStory();
 

@@ -26,11 +26,72 @@ public class PassagScript : MonoBehaviour
 
     bool animateText, checkForInput;
 
-    public static bool isArabic;
+    public static bool isArabic { get { return JsonParserScript.isArabic; } }
     string taggedWord;
 
     public void Init(bool hasSms, bool hasCall, bool isThinking, string soundTag)
     {
+        // Each link is the pid of a passage under the same chapter object.
+        linkRefs = new GameObject[links.Length];
+        for (int i = 0; i < links.Length; i++)
+        {
+            linkRefs[i] = transform.parent.Find(links[i]).gameObject;
+        }
+        // Two or more links make a choice, each option showing the passage it leads to; otherwise
+        // the text is typed out and a tap goes on.
+        if (links.Length >= 2)
+        {
+            for (int j = 0; j < options.Length; j++)
+            {
+                if (j < links.Length)
+                {
+                    options[j].text = linkRefs[j].GetComponent<PassagScript>().myName;
+                }
+                else
+                {
+                    options[j].gameObject.SetActive(false);
+                }
+            }
+        }
+        else
+        {
+            optionsHolder.SetActive(false);
+            optionsHolder = null;
+        }
+
+        charNameDisplay.text = charName;
+        charNameDisplay.color = RefScript.Instance.GetCharacterNameDisplayColor(charName);
+
+        if (isThinking)
+        {
+            emotion = "THINKING";
+            GetComponent<Image>().sprite = RefScript.Instance.GetCharacterThinkingSprite(charName);
+        }
+        if (hasSms || hasCall)
+        {
+            GetComponent<Image>().sprite = RefScript.Instance.GetCharSmsIcon(charName);
+        }
+
+        if (soundTag == "INCOMING")
+        {
+            OnStartEvent.AddListener(IncomingCall);
+        }
+        else if (soundTag == "OUTGOING")
+        {
+            OnStartEvent.AddListener(OutgoingCall);
+        }
+        else if (soundTag == "SCHOOLRINGING")
+        {
+            OnStartEvent.AddListener(SchoolRinging);
+        }
+        else if (soundTag == "KNOCKING")
+        {
+            OnStartEvent.AddListener(KnockingSound);
+        }
+        if (soundTag != string.Empty)
+        {
+            OnDisableEvent.AddListener(StopRinging);
+        }
     }
 
     void Start()
