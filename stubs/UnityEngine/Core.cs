@@ -29,8 +29,6 @@ namespace UnityEngine
             float k = maxDistanceDelta / distance;
             return new Vector3(current.x + dx * k, current.y + dy * k, current.z + dz * k);
         }
-
-        public override string ToString() { return "(" + x + ", " + y + ", " + z + ")"; }
     }
 
     public struct Color

@@ -76,11 +76,11 @@ namespace UnityEngine
             for (int i = 0; i < behaviours.Count; i++)
             {
                 var b = behaviours[i];
-                if (!b.started && b.enabledNow && !b.destroyed) { b.started = true; Call(b, "Start"); }
+                if (!b.started && b.enabledNow && !b.destroyed) { b.started = true; Message(b, "Start"); }
             }
             foreach (var b in behaviours.ToArray())
             {
-                if (b.started && b.enabledNow && !b.destroyed) Call(b, "Update");
+                if (b.started && b.enabledNow && !b.destroyed) Message(b, "Update");
             }
             foreach (var due in invokes.Where(i => i.due <= now + 1e-6).OrderBy(i => i.due).ToArray())
             {
@@ -135,8 +135,7 @@ namespace UnityEngine
             var m = FindMethod(target.GetType(), method, args.Length);
             if (m == null)
             {
-                if (method != "Awake" && method != "OnEnable" && method != "OnDisable" && method != "Start" && method != "Update")
-                    Debug.LogError("Trying to call method " + target.GetType().Name + "." + method + " which does not exist");
+                Debug.LogError("Trying to call method " + target.GetType().Name + "." + method + " which does not exist");
                 return null;
             }
             try
@@ -149,6 +148,12 @@ namespace UnityEngine
                 Debug.LogException(e.InnerException);
                 return null;
             }
+        }
+
+        /// <summary>A life-cycle message: scripts without that method don't get it.</summary>
+        static void Message(MonoBehaviour b, string method)
+        {
+            if (FindMethod(b.GetType(), method, 0) != null) Call(b, method);
         }
 
         static object Convert(object value, Type type)
@@ -219,10 +224,10 @@ namespace UnityEngine
         internal static void Wake(Component c)
         {
             if (!(c is MonoBehaviour b) || b.enabledNow || b.destroyed) return;
-            if (!b.awoken) { b.awoken = true; Call(b, "Awake"); }
+            if (!b.awoken) { b.awoken = true; Message(b, "Awake"); }
             if (b.enabledNow || !b.gameObject.activeInHierarchy) return;
             b.enabledNow = true;
-            Call(b, "OnEnable");
+            Message(b, "OnEnable");
         }
 
         internal static void ActiveChanged(GameObject go, bool was)
@@ -251,7 +256,7 @@ namespace UnityEngine
                 if (!b.enabledNow) continue;
                 b.enabledNow = false;
                 foreach (var c in coroutines) if (c.owner == b) c.done = true;
-                Call(b, "OnDisable");
+                Message(b, "OnDisable");
             }
             foreach (var child in go.transform.children.ToArray())
             {
@@ -347,17 +352,11 @@ namespace UnityEngine
             if (o != null && !pendingDestroy.Contains(o)) pendingDestroy.Add(o);
         }
 
+        /// <summary>Destroys a whole object; the scripts destroy no single component.</summary>
         static void DestroyNow(Object o)
         {
-            if (o.destroyed) return;
-            if (o is Component c && !(o is Transform))
-            {
-                if (c is MonoBehaviour b && b.enabledNow) { b.enabledNow = false; Call(b, "OnDisable"); }
-                c.owner.components.Remove(c);
-                Forget(c);
-                return;
-            }
-            var go = o as GameObject ?? ((Component)o).gameObject;
+            var go = (GameObject)o;
+            if (go.destroyed) return;
             if (go.activeInHierarchy) Deactivate(go);
             if (go.transform.parentTransform != null) go.transform.parentTransform.children.Remove(go.transform);
             else roots.Remove(go);

@@ -58,9 +58,8 @@ namespace UnityEngine
 
         public bool isPlaying { get { return playing; } }
 
-        /// <summary>The last clip played with PlayOneShot, and how many were played.</summary>
+        /// <summary>The last clip played with PlayOneShot.</summary>
         public AudioClip lastOneShot { get; private set; }
-        public int oneShots { get; private set; }
 
         public void Play() { playing = clip != null; }
 
@@ -70,7 +69,6 @@ namespace UnityEngine
         {
             if (mute) return;
             lastOneShot = oneShot;
-            oneShots++;
         }
     }
 
@@ -135,8 +133,6 @@ namespace UnityEngine
                 error = e.Message;
             }
         }
-
-        public bool isDone { get { return true; } }
 
         public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
 

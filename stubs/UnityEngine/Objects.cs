@@ -44,8 +44,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject gameObject { get { return this; } }
-
         public GameObject(string name, params Type[] components)
         {
             objectName = name;
