@@ -21,6 +21,7 @@ namespace UnityEngine
         static readonly Queue<(string target, string method, string arg)> messages = new Queue<(string, string, string)>();
         static readonly Dictionary<FieldInfo, object> firstStatics = new Dictionary<FieldInfo, object>();
         static readonly List<string> reports = new List<string>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static int frame;
         static double now;
 
@@ -164,12 +165,12 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
         {
-            for (var t = type; t != null; t = t.BaseType)
+            if (methods.TryGetValue((type, name, parameterCount), out var found)) return found;
+            for (var t = type; t != null && found == null; t = t.BaseType)
             {
-                var m = t.GetMethods(Members).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == parameterCount);
-                if (m != null) return m;
+                found = t.GetMethods(Members).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == parameterCount);
             }
-            return null;
+            return methods[(type, name, parameterCount)] = found;
         }
 
         // Life cycle
