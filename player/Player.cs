@@ -79,7 +79,7 @@ public static class Player
     static void Swipe(string argument)
     {
         var words = argument.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        var control = Engine.Objects().FirstOrDefault(go => go.name == words[0] && go.activeInHierarchy);
+        var control = GameObject.Find(words[0]);
         if (control == null || words.Length < 2) { Console.Error.WriteLine("nothing to swipe: " + argument); return; }
         float start = Screen.width / 2, end = start + (words[1] == "left" ? -200 : 200);
         Engine.Call(control.GetComponent<IPointerDownHandler>(), "OnPointerDown", new PointerEventData { position = new Vector2(start, 500) });
