@@ -221,9 +221,8 @@ public class GameControl : MonoBehaviour {
 
 	public void SaveLastUsedItem ()
     {
-        // More than one character can be active, and each active one gets the same currentChange
-        // indices under its own keys.
-        if (RefScript.Instance.innaChar.activeInHierarchy) {
+        // Only the character whose wardrobe ShowChangeRoom chose gets the currentChange indices.
+        if (currentChange == innaChange) {
             PlayerPrefs.SetInt ("lastUsedHairInna", currentChange.tmpHat);
 			PlayerPrefs.SetInt ("lastUsedLipsInna", lipsID);
             PlayerPrefs.SetInt ("lastUsedOutfitInna", currentChange.tmpEye);
@@ -232,7 +231,7 @@ public class GameControl : MonoBehaviour {
             PlayerPrefs.SetInt ("lastUsedDressInna", currentChange.tmp);
 		}
 
-        if (RefScript.Instance.tommyChar.activeInHierarchy) {
+        if (currentChange == tommyChange) {
             PlayerPrefs.SetInt ("lastUsedHairTommy", currentChange.tmpHat);
 			PlayerPrefs.SetInt ("lastUsedLipsTommy", lipsID);
             PlayerPrefs.SetInt ("lastUsedOutfitTommy", currentChange.tmpEye);
@@ -240,14 +239,14 @@ public class GameControl : MonoBehaviour {
             PlayerPrefs.SetInt ("lastUsedDressTommy", currentChange.tmp);
 		}
 
-        if (RefScript.Instance.lilyChar.activeInHierarchy) {
+        if (currentChange == lilyChange) {
             PlayerPrefs.SetInt ("lastUsedHairLily", currentChange.tmpHat);
 			PlayerPrefs.SetInt ("lastUsedLipsLily", lipsID);
             PlayerPrefs.SetInt ("lastUsedOutfitLily", currentChange.tmpEye);
             PlayerPrefs.SetInt ("lastUsedDressLily", currentChange.tmp);
 		}
 
-        if (RefScript.Instance.bobChar.activeInHierarchy) {
+        if (currentChange == bobChange) {
             PlayerPrefs.SetInt ("lastUsedHairBob", currentChange.tmpHat);
 			PlayerPrefs.SetInt ("lastUsedLipsBob", lipsID);
             PlayerPrefs.SetInt ("lastUsedOutfitBob", currentChange.tmpEye);

@@ -312,13 +312,13 @@ public class JsonParserScript : MonoBehaviour
                     myPassage.charName = text.Substring(0, charIndex).Trim();
 
                     text = text.Remove(0, charIndex + 1).Trim();
-                    if(text == "Mom")
+                    if(myPassage.charName == "Mom")
                     {
-                        text = "Mum";
+                        myPassage.charName = "Mum";
                     }
-                    if (text == "Helena")
+                    if (myPassage.charName == "Helena")
                     { 
-                        text = "Helen";
+                        myPassage.charName = "Helen";
                     }
                 }
 

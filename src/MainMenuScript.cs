@@ -88,6 +88,8 @@ public class MainMenuScript : MonoBehaviour
         gameMenu.SetActive(false);
         ShopCanvas.SetActive(false);
         optionsPanel.SetActive(false);
+        // The chapter buttons show the saved locks, timers and prices from the first frame.
+        CheckUnlockedChapters();
         
     AdManager.ShowInterstitial();
     Debug.Log("Reklama na ulaz u app");

@@ -37,7 +37,6 @@ public class BookTests
     public void ChapterButtonsShowLockedTimedAndBoughtChapters()
     {
         Play.Start(prefs: Play.LastPlayed(0) + Unlocked(1, -1) + Unlocked(2, 5));
-        Play.Do("MainMenuScript.CheckUnlockedChapters");
         var buttons = Play.Menu.chapterButtons;
         Assert.True(buttons[1].interactable);
         Assert.False(buttons[1].transform.GetChild(4).gameObject.activeSelf);

@@ -36,6 +36,8 @@ public class StoryTests
         Assert.True(passage("7").isChangeRoom);
         Assert.True(passage("8").mask);
         Assert.True(passage("10").resetMask);
+        Assert.Equal("Mum", passage("11").charName);
+        Assert.Equal("Have fun, you two!", passage("11").text);
 
         var end = passage("12");
         Assert.Equal("Finish", end.tag);
@@ -149,6 +151,7 @@ public class StoryTests
         Assert.Equal(1, PlayerPrefs.GetInt("lastUsedDressInna"));
         Assert.Equal(1, PlayerPrefs.GetInt("lastUsedOutfitInna"));
         Assert.Equal(2, PlayerPrefs.GetInt("lastUsedHairInna"));
+        Assert.Equal(0, PlayerPrefs.GetInt("lastUsedDressTommy"));
         Assert.False(GameControl.Instance.changeRoom.activeSelf);
         Assert.Equal("9", Play.Passage.name);
         Assert.True(inna.maskObject.activeSelf);
