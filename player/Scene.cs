@@ -56,6 +56,7 @@ public static class Scene
 
         var ads = Root("NativeADControl").AddComponent<NativeADControl>();
         ads._mainMenuAd = AdSlot("MainMenuAd", menu.SplashPanel);
+        ads._settingsMenuAd = AdSlot("SettingsAd", menu.settingsMenu);
         ads._shopMenuAd = AdSlot("ShopAd", menu.ShopCanvas);
         var book = menu.chapterMenu.GetComponent<AutoFlip>().pages;
         var bookSlots = Enumerable.Range(1, 9).Select(i => AdSlot("ChaptersAd" + i, book[i], menu.chapterMenu)).ToArray();

@@ -100,6 +100,7 @@ public class JsonParserScript : MonoBehaviour
         else
         {
             Debug.Log(www.error);
+            yield break;
         }
 
         ParseData();
@@ -297,7 +298,7 @@ public class JsonParserScript : MonoBehaviour
                     linkIndex = text.IndexOf("\n[[");
                     if (linkIndex > 0)
                     {
-                        text.Remove(linkIndex);
+                        text = text.Remove(linkIndex);
                     }
                 }
 
@@ -323,14 +324,15 @@ public class JsonParserScript : MonoBehaviour
                 }
 
                 var parenthesesIndex = text.IndexOf("(");
-                var endParenthesesIndex = text.IndexOf(")");
+                var endParenthesesIndex = text.IndexOf(")", parenthesesIndex + 1);
 
                 // Emotion parsing happens only for passages whose text had a link marker. Text
                 // without one goes to the plain branches below, keeping any parentheses as
                 // written.
                 if (linkIndex > 0)
                 {
-                    if (parenthesesIndex < 0)
+                    // An opening parenthesis with no closing one after it is no emotion.
+                    if (parenthesesIndex < 0 || endParenthesesIndex < 0)
                     {
                         myPassage.emotion = "NORMAL";
                         if (isArabic)

@@ -545,14 +545,14 @@ public class MainMenuScript : MonoBehaviour
         {
             // On the first run the 1970 date makes the difference huge, so the reset branch runs
             // and day 1 is shown.
-            previousPlayDate = System.Convert.ToString(new System.DateTime(1970, 1, 1, 0, 0, 0));
+            previousPlayDate = System.Convert.ToString(new System.DateTime(1970, 1, 1, 0, 0, 0), System.Globalization.CultureInfo.InvariantCulture);
         }
         else
         {
             previousPlayDate = PlayerPrefs.GetString(PlayerPrefDateName);
         }
 
-        System.DateTime previousDateTime = System.Convert.ToDateTime(previousPlayDate);
+        System.DateTime previousDateTime = System.Convert.ToDateTime(previousPlayDate, System.Globalization.CultureInfo.InvariantCulture);
         System.DateTime currDateTime = System.DateTime.Now;
 
         Debug.Log("LastDay: " + previousDateTime);
@@ -586,10 +586,9 @@ public class MainMenuScript : MonoBehaviour
 
                 PlayerPrefs.SetInt("redniDan", dayOutOfSeven); PlayerPrefs.Save();
 
-                // The date is written with the current culture's format and read back by
-                // Convert.ToDateTime with the current culture. Both must agree for the next parse
-                // to work.
-                string currDay = System.Convert.ToString(currDateTime);
+                // The date is written and read back in the invariant culture, so a change of the
+                // device's language or region does not break the next parse.
+                string currDay = System.Convert.ToString(currDateTime, System.Globalization.CultureInfo.InvariantCulture);
                 PlayerPrefs.SetString(PlayerPrefDateName, currDay);
 
                 SplashPanel.SetActive(false);
@@ -618,7 +617,7 @@ public class MainMenuScript : MonoBehaviour
                 dayOutOfSeven = 1;
                 PlayerPrefs.SetInt("redniDan", dayOutOfSeven); PlayerPrefs.Save();
 
-                string currDay = System.Convert.ToString(currDateTime);
+                string currDay = System.Convert.ToString(currDateTime, System.Globalization.CultureInfo.InvariantCulture);
                 PlayerPrefs.SetString(PlayerPrefDateName, currDay);
 
                 SplashPanel.SetActive(false);
@@ -712,11 +711,11 @@ public class MainMenuScript : MonoBehaviour
 				chapterButtons[i].interactable = true;
                 chapterButtons[i].transform.GetChild(2).gameObject.SetActive(false);
                 // The stored value is a DateTime.ToBinary string, written by SetChapterUnlockTime.
-                // unlockTime is a single shared field, so after the loop it holds the time of the
-                // last unlocked chapter examined, and RefreshTimer counts down to that value.
-                unlockTime = System.DateTime.FromBinary(System.Convert.ToInt64(PlayerPrefs.GetString("chapterUnlockTime" + i)));
+                // Only a chapter whose countdown starts below sets the shared unlockTime that
+                // RefreshTimer counts down to.
+                System.DateTime chapterUnlockTime = System.DateTime.FromBinary(System.Convert.ToInt64(PlayerPrefs.GetString("chapterUnlockTime" + i)));
                 Debug.Log("CHECKIGN CHAPTERS2");
-                if (System.DateTime.Now > unlockTime)
+                if (System.DateTime.Now > chapterUnlockTime)
                 {
                     chapterButtons[i].transform.GetChild(4).gameObject.SetActive(false);
                     chapterButtons[i].transform.GetChild(6).gameObject.SetActive(false);
@@ -741,6 +740,7 @@ public class MainMenuScript : MonoBehaviour
                         chapterButtons[i].transform.GetChild(5).gameObject.SetActive(true);
                         timerDisplayToUpdate = chapterButtons[i].transform.GetChild(4).GetComponent<Text>();
                         chapterOnTimerId = i;
+                        unlockTime = chapterUnlockTime;
                         StartCoroutine(RefreshTimer());
                     }
                     else

@@ -21,6 +21,7 @@ public class NativeADControl : MonoBehaviour
 
     [Header("NativeAds")]
     public NativeADUnit _mainMenuAd;
+    public NativeADUnit _settingsMenuAd;
     public NativeADUnit _shopMenuAd;
     public NativeADUnit _chaptersMenuAd;
     public NativeADUnit _chaptersMenuAd2;
@@ -37,10 +38,6 @@ public class NativeADControl : MonoBehaviour
     /// in Awake, so a static call before Awake finds null slots.
     /// </summary>
     private static NativeADUnit mainMenuAd;
-    /// <summary>
-    /// Never assigned in the shown code, so ShowSettingsMenuNativeAD uses whatever value this
-    /// holds.
-    /// </summary>
     private static NativeADUnit settingsMenuAd;
     private static NativeADUnit shopMenuAd;
     private static NativeADUnit chaptersMenuAd;
@@ -79,6 +76,7 @@ public class NativeADControl : MonoBehaviour
     {
        
         mainMenuAd = _mainMenuAd;
+        settingsMenuAd = _settingsMenuAd;
         shopMenuAd = _shopMenuAd;
         chaptersMenuAd = _chaptersMenuAd;
         chaptersMenuAd2 = _chaptersMenuAd2;
@@ -156,13 +154,12 @@ public class NativeADControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Called by name from the host with "headline*action". RemoveEmptyEntries drops empty parts,
-    /// so "*Install" gives the headline "Install". If a part is missing, the old value is kept and
-    /// the empty catch swallows the index error.
+    /// Called by name from the host with "headline*action". An empty part stays in its place, so
+    /// "*Install" gives an empty headline and the action "Install"; a missing action is empty.
     /// </summary>
     public void GetNativeAdContent(string content)
     {
-        string[] s = content.Split(splitChars, System.StringSplitOptions.RemoveEmptyEntries);
+        string[] s = content.Split(splitChars, System.StringSplitOptions.None);
         try
         {
             headlineContent = s[0];
@@ -172,7 +169,7 @@ public class NativeADControl : MonoBehaviour
         {
             callToActionContent = s[1];
         }
-        catch { }
+        catch { callToActionContent = ""; }
         try
         {
             // The image is loaded every time, even when the text parts are missing. The image file
@@ -213,6 +210,7 @@ public class NativeADControl : MonoBehaviour
             obj_Activity.Call("prikaziNativeP");
         }
         mainMenuAd.DeactivateAd();
+        settingsMenuAd.DeactivateAd();
         shopMenuAd.DeactivateAd();
         chaptersMenuAd.DeactivateAd();
         chaptersMenuAd2.DeactivateAd();

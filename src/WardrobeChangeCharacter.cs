@@ -203,6 +203,9 @@ public class WardrobeChangeCharacter : MonoBehaviour
             {
                 changeItems[currentItem].objectModel.SetActive(true);
                 mainMaterial.mainTexture = transText;
+                // Worn over transText, as LoadDress restores them.
+                tmp = currentItem;
+                return;
             }
             else
             {
@@ -224,7 +227,7 @@ public class WardrobeChangeCharacter : MonoBehaviour
     }
 
     /// <summary>
-    /// Same as Next, without Lily's transText step.
+    /// Same as Next.
     /// </summary>
     public void Previous(int currentItem)
     {
@@ -239,6 +242,13 @@ public class WardrobeChangeCharacter : MonoBehaviour
         {
             changeItems[1].objectModel.SetActive(false);
             changeItems[2].objectModel.SetActive(false);
+            if (currentItem < 3 && currentItem > 0)
+            {
+                changeItems[currentItem].objectModel.SetActive(true);
+                mainMaterial.mainTexture = transText;
+                tmp = currentItem;
+                return;
+            }
         }
         if (!changeItems[currentItem].changeobject)
         {

@@ -46,6 +46,12 @@ public class BookTests
         Assert.Equal("13", buttons[2].transform.GetChild(6).GetComponent<UnityEngine.UI.Text>().text);
         Assert.False(buttons[3].interactable);
         Assert.True(buttons[3].transform.GetChild(2).gameObject.activeSelf);
+
+        // A later chapter whose time has passed leaves the running countdown on its own time.
+        Play.Start(prefs: Play.LastPlayed(0) + Unlocked(1, 5) + Unlocked(2, -1));
+        Play.Do("wait 1.1");
+        Assert.Equal(0, PlayerPrefs.GetInt("chapterBought1"));
+        Assert.StartsWith("04:59:5", Play.Menu.chapterButtons[1].transform.GetChild(4).GetComponent<UnityEngine.UI.Text>().text);
     }
 
     [Fact]

@@ -137,6 +137,8 @@ public class MenuTests
         Assert.True(Play.Named("ChaptersAd1").activeSelf);
         Assert.False(Play.Menu.Interstitial1.activeSelf);
         Assert.False(Play.Menu.Download9.activeSelf);
+        NativeADControl.ShowSettingsMenuNativeAD();
+        Assert.Equal("Test ad", Play.Named("SettingsAd").GetComponent<NativeADUnit>().headlineContent.text);
 
         string screen = Play.Do("MainMenuAd.AdOnClick", "MainMenuAd.AdInfo");
         Assert.Contains("native ad opened", screen);

@@ -51,7 +51,7 @@ static class Play
     {
         return () =>
         {
-            PlayerPrefs.SetString("LastPlayDate", Convert.ToString(DateTime.Now.AddDays(-daysAgo)));
+            PlayerPrefs.SetString("LastPlayDate", Convert.ToString(DateTime.Now.AddDays(-daysAgo), System.Globalization.CultureInfo.InvariantCulture));
             PlayerPrefs.SetInt("redniDan", day);
         };
     }

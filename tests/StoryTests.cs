@@ -166,6 +166,15 @@ public class StoryTests
         Play.Do("JsonParserScript.ImportChapter1", "ChapterControl.StartChapter 0", "ChapterControl.StartOverChapter");
         Assert.Equal(0, PlayerPrefs.GetInt("lastUsedDressInna"));
         Assert.Equal("1", ChapterScript.currentPassage.name);
+
+        // Lily's second and third dresses are worn over the see-through texture, as LoadDress restores them.
+        Play.Start(prefs: Play.LastPlayed(0));
+        var lily = GameControl.Instance.lilyChange;
+        Play.Do("RefScript.ActivateItem lily", "GameControl.ShowChangeRoom", "swipe Dresses right");
+        Assert.Equal("Lily see-through", lily.mainMaterial.mainTexture.name);
+        Play.Do("swipe Dresses left", "swipe Dresses left", "swipe Dresses left");
+        Assert.Equal("Lily see-through", lily.mainMaterial.mainTexture.name);
+        Assert.True(lily.changeItems[2].objectModel.activeSelf);
     }
 
     [Fact]
