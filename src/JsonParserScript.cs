@@ -88,7 +88,11 @@ public class JsonParserScript : MonoBehaviour
     private IEnumerator _GetText(string chapID)
     {
         // The file is read from the device's persistent data folder, under a lower-cased subfolder
-        // named after chaptersToImport.
+        // named after chaptersToImport. The previous import's request is released first.
+        if (www != null)
+        {
+            www.Dispose();
+        }
         www = new WWW("file:///" + Application.persistentDataPath + "/" + chaptersToImport.ToLower() + "/" + chapID);
         Debug.Log(www.url);
         

@@ -188,13 +188,16 @@ public class NativeADControl : MonoBehaviour
         {
             // Pivot is at the center and 100 pixels map to one world unit. A failed load keeps the
             // previous sprite.
-            nativeAdTexture = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 100.0f);
+            // Each read of www.texture makes a new texture, so it is read once.
+            Texture2D texture = www.texture;
+            nativeAdTexture = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100.0f);
         }
         else
         {
             Debug.Log("ERROR LOADING IMAGE");
             Debug.Log(www.error);
         }
+        www.Dispose();
     }
 
     /// <summary>

@@ -114,9 +114,9 @@ namespace UnityEngine
     }
 
     /// <summary>Reads file:// addresses at once; the coroutine that yields it goes on at the next frame.</summary>
-    public class WWW
+    public class WWW : IDisposable
     {
-        readonly byte[] bytes;
+        byte[] bytes;
         public readonly string url;
         public readonly string error;
 
@@ -145,6 +145,9 @@ namespace UnityEngine
                 return new Texture2D(BigEndian(16), BigEndian(20)) { name = Path.GetFileNameWithoutExtension(url) };
             }
         }
+
+        /// <summary>Releases the read bytes; text and texture are empty afterwards.</summary>
+        public void Dispose() { bytes = null; }
 
         int BigEndian(int at) { return bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3]; }
     }
