@@ -142,6 +142,7 @@ public class ChapterControl : MonoBehaviour
         GameControl.Instance.innaChange.Reset();
         GameControl.Instance.lilyChange.Reset();
         GameControl.Instance.tommyChange.Reset();
+        GameControl.Instance.bobChange.Reset();
         try
 
         {
