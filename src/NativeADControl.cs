@@ -188,8 +188,10 @@ public class NativeADControl : MonoBehaviour
         {
             // Pivot is at the center and 100 pixels map to one world unit. A failed load keeps the
             // previous sprite.
-            // Each read of www.texture makes a new texture, so it is read once.
+            // Each read of www.texture makes a new texture, so it is read once. The previous ad's
+            // texture is released when the new one replaces it.
             Texture2D texture = www.texture;
+            if (nativeAdTexture != null) Destroy(nativeAdTexture.texture);
             nativeAdTexture = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100.0f);
         }
         else

@@ -353,10 +353,10 @@ namespace UnityEngine
             if (o != null && !pendingDestroy.Contains(o)) pendingDestroy.Add(o);
         }
 
-        /// <summary>Destroys a whole object; the scripts destroy no single component.</summary>
+        /// <summary>Destroys a whole object or an asset such as a texture; the scripts destroy no single component.</summary>
         static void DestroyNow(Object o)
         {
-            var go = (GameObject)o;
+            if (!(o is GameObject go)) { o.destroyed = true; return; }
             if (go.destroyed) return;
             if (go.activeInHierarchy) Deactivate(go);
             if (go.transform.parentTransform != null) go.transform.parentTransform.children.Remove(go.transform);
