@@ -40,9 +40,9 @@ public class ChangeMenuItemSwap : MonoBehaviour, IPointerDownHandler, IPointerUp
 		}
 
 		// set ui text to 1
-		hairText.text = (1).ToString();
-		eyesText.text = (1).ToString();
-		clothesText.text = (1).ToString();
+		hairText.text = "1";
+		eyesText.text = "1";
+		clothesText.text = "1";
 	}
 
 	public void OnPointerDown(PointerEventData eventData)

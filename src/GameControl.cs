@@ -95,7 +95,7 @@ public class GameControl : MonoBehaviour {
 				{
 					// Calls a method the Android activity must provide; a missing method throws at
 					// runtime.
-					jo.Call("Vibrate", new object[] { "" });
+					jo.Call("Vibrate", "");
 				}
 			}
 		}
@@ -357,7 +357,7 @@ public class GameControl : MonoBehaviour {
 			{
 				using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
 				{
-					jo.Call("Rate", new object[] { "" });
+					jo.Call("Rate", "");
 					// Marked as rated once the native call returns, whether or not the user
 					// actually rates; it is never set in the editor.
 					PlayerPrefs.SetInt ("rated", 1); // user pressed the rate button

@@ -198,7 +198,7 @@ public class JsonParserScript : MonoBehaviour
                 var tags = _data["passages"][i]["tags"];
                 for (var tagi = 0; tagi < tags.Count; tagi++)
                 {
-                    if (tags[tagi].ToString().ToLower().ToUpper() == "SMS")
+                    if (tags[tagi].ToString().ToUpper() == "SMS")
                     {
                         smsScene = true;
                     }

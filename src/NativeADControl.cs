@@ -65,7 +65,7 @@ public class NativeADControl : MonoBehaviour
     /// The host sends the ad text as one string split on '*', for example "Headline*Install" gives
     /// headline "Headline" and action "Install".
     /// </summary>
-    private static readonly char[] splitChars = new char[1] { '*' };
+    private static readonly char[] splitChars = new[] { '*' };
 
 
     /// <summary>

@@ -38,7 +38,7 @@ public class SettingsMenuScript : MonoBehaviour {
     if(!Application.isEditor) {
       using(AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
         using(AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity")) {
-          androidJavaObject.Call("Rate", new object[1] { "" });
+          androidJavaObject.Call("Rate", "");
           PlayerPrefs.SetInt("rated", 1);
         }
       }
