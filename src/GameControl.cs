@@ -223,35 +223,34 @@ public class GameControl : MonoBehaviour {
     {
         // Only the character whose wardrobe ShowChangeRoom chose gets the currentChange indices.
         if (currentChange == innaChange) {
-            PlayerPrefs.SetInt ("lastUsedHairInna", currentChange.tmpHat);
+            PlayerPrefs.SetInt ("lastUsedHairInna", currentChange.hatIndex);
 			PlayerPrefs.SetInt ("lastUsedLipsInna", lipsID);
-            PlayerPrefs.SetInt ("lastUsedOutfitInna", currentChange.tmpEye);
+            PlayerPrefs.SetInt ("lastUsedOutfitInna", currentChange.eyeIndex);
 
-            // tmp, tmpHat and tmpEye are the dress, hat and eye indices kept by the wardrobe.
-            PlayerPrefs.SetInt ("lastUsedDressInna", currentChange.tmp);
+            PlayerPrefs.SetInt ("lastUsedDressInna", currentChange.dressIndex);
 		}
 
         if (currentChange == tommyChange) {
-            PlayerPrefs.SetInt ("lastUsedHairTommy", currentChange.tmpHat);
+            PlayerPrefs.SetInt ("lastUsedHairTommy", currentChange.hatIndex);
 			PlayerPrefs.SetInt ("lastUsedLipsTommy", lipsID);
-            PlayerPrefs.SetInt ("lastUsedOutfitTommy", currentChange.tmpEye);
+            PlayerPrefs.SetInt ("lastUsedOutfitTommy", currentChange.eyeIndex);
 
-            PlayerPrefs.SetInt ("lastUsedDressTommy", currentChange.tmp);
+            PlayerPrefs.SetInt ("lastUsedDressTommy", currentChange.dressIndex);
 		}
 
         if (currentChange == lilyChange) {
-            PlayerPrefs.SetInt ("lastUsedHairLily", currentChange.tmpHat);
+            PlayerPrefs.SetInt ("lastUsedHairLily", currentChange.hatIndex);
 			PlayerPrefs.SetInt ("lastUsedLipsLily", lipsID);
-            PlayerPrefs.SetInt ("lastUsedOutfitLily", currentChange.tmpEye);
-            PlayerPrefs.SetInt ("lastUsedDressLily", currentChange.tmp);
+            PlayerPrefs.SetInt ("lastUsedOutfitLily", currentChange.eyeIndex);
+            PlayerPrefs.SetInt ("lastUsedDressLily", currentChange.dressIndex);
 		}
 
         if (currentChange == bobChange) {
-            PlayerPrefs.SetInt ("lastUsedHairBob", currentChange.tmpHat);
+            PlayerPrefs.SetInt ("lastUsedHairBob", currentChange.hatIndex);
 			PlayerPrefs.SetInt ("lastUsedLipsBob", lipsID);
-            PlayerPrefs.SetInt ("lastUsedOutfitBob", currentChange.tmpEye);
+            PlayerPrefs.SetInt ("lastUsedOutfitBob", currentChange.eyeIndex);
 
-            PlayerPrefs.SetInt ("lastUsedDressBob", currentChange.tmp);
+            PlayerPrefs.SetInt ("lastUsedDressBob", currentChange.dressIndex);
 		}
 
 		PlayerPrefs.Save ();

@@ -50,9 +50,9 @@ public class WardrobeChangeCharacter : MonoBehaviour
     public AudioSource CharSrc;
     public AudioClip assetSnd1, assetSnd2;
 
-    public int tmp;
-    public int tmpEye;
-    public int tmpHat;
+    public int dressIndex;
+    public int eyeIndex;
+    public int hatIndex;
 
     public void Awake()
     {
@@ -87,8 +87,8 @@ public class WardrobeChangeCharacter : MonoBehaviour
         lilyMask = PlayerPrefs.GetInt("Lilymask");
 
         // Unset keys read as 0, so on first run the outfit, eyes and hat all use index 0.
-        tmp = PlayerPrefs.GetInt("lastUsedDress" + nameCharacter);
-        tmpEye = PlayerPrefs.GetInt("lastUsedOutfit" + nameCharacter);
+        dressIndex = PlayerPrefs.GetInt("lastUsedDress" + nameCharacter);
+        eyeIndex = PlayerPrefs.GetInt("lastUsedOutfit" + nameCharacter);
         // For these three characters, a nonzero mask flag leaves the body texture as it is, while
         // eyes and hat still load below.
         if (innaChoose)
@@ -110,14 +110,14 @@ public class WardrobeChangeCharacter : MonoBehaviour
                     changeItems[i].objectModel.SetActive(false);
                 }
 
-                if (tmp < 4)
+                if (dressIndex < 4)
                 {
-                    changeItems[tmp].objectModel.SetActive(true);
-                    mainMaterial.mainTexture = changeItems[tmp].wardrobeTexture;
+                    changeItems[dressIndex].objectModel.SetActive(true);
+                    mainMaterial.mainTexture = changeItems[dressIndex].wardrobeTexture;
                 }
                 else
                 {
-                    mainMaterial.mainTexture = changeItems[tmp].wardrobeTexture;
+                    mainMaterial.mainTexture = changeItems[dressIndex].wardrobeTexture;
                 }
             }
         }
@@ -138,14 +138,14 @@ public class WardrobeChangeCharacter : MonoBehaviour
                 // only.
                 changeItems[1].objectModel.SetActive(false);
                 changeItems[2].objectModel.SetActive(false);
-                if (tmp < 3 && tmp > 0)
+                if (dressIndex < 3 && dressIndex > 0)
                 {
-                    changeItems[tmp].objectModel.SetActive(true);
+                    changeItems[dressIndex].objectModel.SetActive(true);
                     mainMaterial.mainTexture = transText;
                 }
                 else
                 {
-                    mainMaterial.mainTexture = changeItems[tmp].wardrobeTexture;
+                    mainMaterial.mainTexture = changeItems[dressIndex].wardrobeTexture;
                 }
             }
         }
@@ -161,30 +161,30 @@ public class WardrobeChangeCharacter : MonoBehaviour
                 {
                     mask3dModel.SetActive(false);
                 }
-                mainMaterial.mainTexture = changeItems[tmp].wardrobeTexture;
+                mainMaterial.mainTexture = changeItems[dressIndex].wardrobeTexture;
             }
         }
         else
         {
-            mainMaterial.mainTexture = changeItems[tmp].wardrobeTexture;
+            mainMaterial.mainTexture = changeItems[dressIndex].wardrobeTexture;
         }
 
-        mainEye.mainTexture = changeEyesItem[tmpEye].wardrobeTexture;
+        mainEye.mainTexture = changeEyesItem[eyeIndex].wardrobeTexture;
 
-        tmpHat = PlayerPrefs.GetInt("lastUsedHair" + nameCharacter);
+        hatIndex = PlayerPrefs.GetInt("lastUsedHair" + nameCharacter);
         // Destroy takes effect at the end of the frame, so childCount stays fixed while this loop
         // runs. The old hats stay visible until then, alongside the new one.
         for (int i = 0; i < hatParent.transform.childCount; i++)
         {
             Destroy(hatParent.transform.GetChild(i).gameObject);
         }
-        Instantiate(changeHatItem[tmpHat].hatsPrefab, hatParent.transform);
+        Instantiate(changeHatItem[hatIndex].hatsPrefab, hatParent.transform);
     }
     #endregion
     #region previous , next change function
     /// <summary>
-    /// currentItem must be a valid changeItems index. tmp is updated but not saved to PlayerPrefs
-    /// here.
+    /// currentItem must be a valid changeItems index. dressIndex is updated but not saved to
+    /// PlayerPrefs here.
     /// </summary>
     public void Next(int currentItem)
     {
@@ -204,12 +204,12 @@ public class WardrobeChangeCharacter : MonoBehaviour
                 changeItems[currentItem].objectModel.SetActive(true);
                 mainMaterial.mainTexture = transText;
                 // Worn over transText, as LoadDress restores them.
-                tmp = currentItem;
+                dressIndex = currentItem;
                 return;
             }
             else
             {
-                mainMaterial.mainTexture = changeItems[tmp].wardrobeTexture;
+                mainMaterial.mainTexture = changeItems[dressIndex].wardrobeTexture;
             }
         }
         // An item with changeobject false also shows its objectModel, which must then be assigned.
@@ -223,7 +223,7 @@ public class WardrobeChangeCharacter : MonoBehaviour
         {
             mainMaterial.mainTexture = changeItems[currentItem].wardrobeTexture;
         }
-        tmp = currentItem;
+        dressIndex = currentItem;
     }
 
     /// <summary>
@@ -246,7 +246,7 @@ public class WardrobeChangeCharacter : MonoBehaviour
             {
                 changeItems[currentItem].objectModel.SetActive(true);
                 mainMaterial.mainTexture = transText;
-                tmp = currentItem;
+                dressIndex = currentItem;
                 return;
             }
         }
@@ -259,7 +259,7 @@ public class WardrobeChangeCharacter : MonoBehaviour
         {
             mainMaterial.mainTexture = changeItems[currentItem].wardrobeTexture;
         }
-        tmp = currentItem;
+        dressIndex = currentItem;
     }
 
     /// <summary>
@@ -268,13 +268,13 @@ public class WardrobeChangeCharacter : MonoBehaviour
     public void NextEyes(int currentItem)
     {
         mainEye.mainTexture = changeEyesItem[currentItem].wardrobeTexture;
-        tmpEye = currentItem;
+        eyeIndex = currentItem;
     }
 
     public void PreviousEyes(int currentItem)
     {
         mainEye.mainTexture = changeEyesItem[currentItem].wardrobeTexture;
-        tmpEye = currentItem;
+        eyeIndex = currentItem;
     }
 
     public void NextHat(int currentItem)
@@ -284,7 +284,7 @@ public class WardrobeChangeCharacter : MonoBehaviour
             Destroy(hatParent.transform.GetChild(i).gameObject);
         }
         Instantiate(changeHatItem[currentItem].hatsPrefab, hatParent.transform);
-        tmpHat = currentItem;
+        hatIndex = currentItem;
     }
 
     public void PreviousHat(int currentItem)
@@ -294,7 +294,7 @@ public class WardrobeChangeCharacter : MonoBehaviour
             Destroy(hatParent.transform.GetChild(i).gameObject);
         }
         Instantiate(changeHatItem[currentItem].hatsPrefab, hatParent.transform);
-        tmpHat = currentItem;
+        hatIndex = currentItem;
     }
 
     #endregion
