@@ -111,8 +111,8 @@ public class ChapterControl : MonoBehaviour
             "Chapters/local_" + lngFlag + "/" + lngFlag + "Chapter" +
             (currentChapterID + 1);
 
-            GameObject bglevel = (GameObject)Resources.Load(filename, typeof(GameObject));
-            currentChapter = Instantiate(bglevel);
+            GameObject chapterPrefab = (GameObject)Resources.Load(filename, typeof(GameObject));
+            currentChapter = Instantiate(chapterPrefab);
             currentChapter.GetComponent<Canvas>().worldCamera = Camera.main;
             currentChapter.GetComponent<Canvas>().planeDistance = 1;
             currentChapter.GetComponent<ChapterScript>().ContinueChapter(lastPassage);
@@ -152,9 +152,9 @@ public class ChapterControl : MonoBehaviour
 
             Debug.Log(filename);
 
-            GameObject bglevel = (GameObject)Resources.Load(filename, typeof(GameObject));
+            GameObject chapterPrefab = (GameObject)Resources.Load(filename, typeof(GameObject));
 
-            currentChapter = Instantiate(bglevel);
+            currentChapter = Instantiate(chapterPrefab);
             currentChapter.GetComponent<Canvas>().worldCamera = Camera.main;
             currentChapter.GetComponent<Canvas>().planeDistance = 1;
 

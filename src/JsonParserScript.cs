@@ -85,7 +85,7 @@ public class JsonParserScript : MonoBehaviour
         StartCoroutine(_GetText("CHAPTER10.txt"));
     }
 
-    private IEnumerator _GetText(string chapID)
+    private IEnumerator _GetText(string fileName)
     {
         // The file is read from the device's persistent data folder, under a lower-cased subfolder
         // named after chaptersToImport. The previous import's request is released first.
@@ -93,7 +93,7 @@ public class JsonParserScript : MonoBehaviour
         {
             www.Dispose();
         }
-        www = new WWW("file:///" + Application.persistentDataPath + "/" + chaptersToImport.ToLower() + "/" + chapID);
+        www = new WWW("file:///" + Application.persistentDataPath + "/" + chaptersToImport.ToLower() + "/" + fileName);
         Debug.Log(www.url);
         
         yield return www; // wait until the download is done //---------------
@@ -145,7 +145,7 @@ public class JsonParserScript : MonoBehaviour
     {
         var allPassges = new List<PassagScript>();
         var thinkingScene = new List<bool>();
-        var changeScene = new List<bool>();
+        var smsScenes = new List<bool>();
         var callScene = new List<bool>();
         var type = new List<string>();
         
@@ -260,8 +260,8 @@ public class JsonParserScript : MonoBehaviour
                         // text. For example, "- hat - Coat \nrest" gives ["HAT", "COAT"]. If the
                         // text has no newline, IndexOf returns -1, Remove throws, and the catch
                         // ends tag reading for this passage.
-                        var firstTab = toActivate.IndexOf("\n");
-                        toActivate = toActivate.Remove(firstTab);
+                        var firstNewline = toActivate.IndexOf("\n");
+                        toActivate = toActivate.Remove(firstNewline);
                         toActivate = toActivate.Trim();
                         myPassage.itemsToActivate = toActivate.Split(new[] {'-'}, System.StringSplitOptions.RemoveEmptyEntries);
                         for (var j = 0; j < myPassage.itemsToActivate.Length; j++)
@@ -278,7 +278,7 @@ public class JsonParserScript : MonoBehaviour
             }
 
 
-            changeScene.Add(smsScene);
+            smsScenes.Add(smsScene);
             callScene.Add(callscene);
 
             thinkingScene.Add(thinkingscene);
@@ -414,7 +414,7 @@ public class JsonParserScript : MonoBehaviour
             
             // Init runs only after every passage exists and is parented, using the tag lists that
             // were filled in the same order.
-            allPassges[i].Init(changeScene[i], callScene[i], thinkingScene[i], type[i]);
+            allPassges[i].Init(smsScenes[i], callScene[i], thinkingScene[i], type[i]);
             
             
         }

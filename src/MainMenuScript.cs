@@ -51,12 +51,12 @@ public class MainMenuScript : MonoBehaviour
     private System.DateTime unlockTime;
     private Text timerDisplayToUpdate;
     private int chapterOnTimerId;
-    private System.TimeSpan tmpSpan;
+    private System.TimeSpan remainingTime;
     bool refresh;
 
 
     public Text buyChapterTimerDisplay;
-    Text tmpTextHolder;
+    Text chapterTimerDisplay;
 
 
     void OnEnable()
@@ -799,10 +799,10 @@ public class MainMenuScript : MonoBehaviour
         chapterButtons[chapterOnTimerId].transform.GetChild(6).GetComponent<Text>().text = ChapterControl.Instance.chapterPrices[chapterOnTimerId].ToString();
         while (refresh)
         {
-            tmpSpan = unlockTime.Subtract(System.DateTime.Now);
+            remainingTime = unlockTime.Subtract(System.DateTime.Now);
             // Only hours, minutes and seconds are shown. A span of 5 h 3 min 9 s prints as
             // "05:03:09". Days are not shown, which fits spans up to twelve hours.
-            timerDisplayToUpdate.text = string.Format("{0:D2}:{1:D2}:{2:D2}", tmpSpan.Hours, tmpSpan.Minutes, tmpSpan.Seconds);
+            timerDisplayToUpdate.text = string.Format("{0:D2}:{1:D2}:{2:D2}", remainingTime.Hours, remainingTime.Minutes, remainingTime.Seconds);
             if (System.DateTime.Now > unlockTime)
             {
                 chapterButtons[chapterOnTimerId].transform.GetChild(4).gameObject.SetActive(false);
@@ -825,15 +825,15 @@ public class MainMenuScript : MonoBehaviour
         BuyChapterForHearts.SetActive(true);
         chapterPrice.text = price.ToString();
         // The running timer now writes into the buy panel. The chapter button's label is kept in
-        // tmpTextHolder and put back by CloseChapterUnlockMenu.
-        tmpTextHolder = timerDisplayToUpdate;
+        // chapterTimerDisplay and put back by CloseChapterUnlockMenu.
+        chapterTimerDisplay = timerDisplayToUpdate;
         timerDisplayToUpdate = buyChapterTimerDisplay;
     }
 
     public void CloseChapterUnlockMenu()
     {
         // This restores the label that the countdown wrote to before the buy panel opened.
-        timerDisplayToUpdate = tmpTextHolder;
+        timerDisplayToUpdate = chapterTimerDisplay;
         BuyChapterForHearts.SetActive(false);
     }
 }

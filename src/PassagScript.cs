@@ -366,9 +366,9 @@ public class PassagScript : MonoBehaviour
         }
         else
         {
-            int tempNum= ChapterControl.currentChapterID + 1;
-            MainMenuScript.Instance.SetChapterUnlockTime(tempNum);
-            PlayerPrefs.SetInt("chapterUnlocked"+ tempNum, 1);
+            int nextChapterID= ChapterControl.currentChapterID + 1;
+            MainMenuScript.Instance.SetChapterUnlockTime(nextChapterID);
+            PlayerPrefs.SetInt("chapterUnlocked"+ nextChapterID, 1);
             PlayerPrefs.SetString("lastPlayedPassage" + ChapterControl.currentChapterID, "Start");
             PlayerPrefs.Save();
             RefScript.Instance.DeactivateAll();
