@@ -497,7 +497,6 @@ public class MainMenuScript : MonoBehaviour
         chapterMenu.SetActive(false);
         mainMenu.SetActive(false);
         settingsMenu.SetActive(false);
-        int bookId = ChapterControl.currentChapterID * 3 + 10;
     }
 
     public void GoHome()
