@@ -231,7 +231,35 @@ public class WardrobeChangeCharacter : MonoBehaviour
     /// </summary>
     public void Previous(int currentItem)
     {
-        Next(currentItem);
+        if (innaChoose)
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                changeItems[i].objectModel.SetActive(false);
+            }
+        }
+        if (lilyChoose)
+        {
+            changeItems[1].objectModel.SetActive(false);
+            changeItems[2].objectModel.SetActive(false);
+            if (currentItem < 3 && currentItem > 0)
+            {
+                changeItems[currentItem].objectModel.SetActive(true);
+                mainMaterial.mainTexture = transText;
+                dressIndex = currentItem;
+                return;
+            }
+        }
+        if (!changeItems[currentItem].changeobject)
+        {
+            changeItems[currentItem].objectModel.SetActive(true);
+            mainMaterial.mainTexture = changeItems[currentItem].wardrobeTexture;
+        }
+        else
+        {
+            mainMaterial.mainTexture = changeItems[currentItem].wardrobeTexture;
+        }
+        dressIndex = currentItem;
     }
 
     /// <summary>
