@@ -193,7 +193,7 @@ public class MainMenuScript : MonoBehaviour
         yield return new WaitForSeconds(1.4f);
         pickUpHeart.SetActive(true);
         AudioManager.Instance.PlayBtnSound();
-        yield return new WaitForSeconds(1.0f);
+        yield return oneSecond;
         // Finishing a chapter gives 10 hearts, then turns the page.
         AddheartsShop(10);     
         heartsText.GetComponent<Animator>().Play("coinTextAnim");
@@ -277,7 +277,7 @@ public class MainMenuScript : MonoBehaviour
         yield return new WaitForSeconds(1.4f);
         pickUpHeart.SetActive(true);
         AudioManager.Instance.PlayBtnSound();
-        yield return new WaitForSeconds(1.0f);
+        yield return oneSecond;
         AddheartsShop(3);
         heartsText.GetComponent<Animator>().Play("coinTextAnim");
         corStarted = false;
@@ -677,7 +677,7 @@ public class MainMenuScript : MonoBehaviour
         dailyRewButtons[dayOutOfSeven - 1].transform.GetChild(3).gameObject.GetComponent<Animator>().Play("checkFillAnim");
         Debug.Log("checkFillAnim");
         AudioManager.Instance.PlayBtnSound();
-        yield return new WaitForSeconds(1.0f);
+        yield return oneSecond;
         DailyPanel.SetActive(false);
         pickUpHeart.SetActive(true);
         // The reward equals the streak day, so day 1 gives 1 heart and day 7 gives 7.
