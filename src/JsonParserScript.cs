@@ -11,7 +11,6 @@ public class JsonParserScript : MonoBehaviour
 
     public GameObject passageParent;
     public GameObject passagePrefab;
-    private Transform s;
 
     public string chaptersToImport; //moved to chapter parent manually
 

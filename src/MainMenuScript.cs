@@ -245,8 +245,7 @@ public class MainMenuScript : MonoBehaviour
         // The count is read back from PlayerPrefs rather than taken from the static, so the stored
         // value stays the source of truth. The social post gives 3 hearts.
         NoOfHearts = PlayerPrefs.GetInt("NoOfHearts", 8);
-		int heartsAll = NoOfHearts + 3;
-		PlayerPrefs.SetInt("NoOfHearts", heartsAll);
+		PlayerPrefs.SetInt("NoOfHearts", NoOfHearts + 3);
 		PlayerPrefs.Save();
         NoOfHearts = PlayerPrefs.GetInt("NoOfHearts", 8);
         twoHeartsFB.SetActive(false);
@@ -697,8 +696,7 @@ public class MainMenuScript : MonoBehaviour
 
     public void CheckUnlockedChapters()
     {
-        string whichLang = PlayerPrefs.GetString("whichLang");
-        ChapterControl.Instance.lngFlag = whichLang;
+        ChapterControl.Instance.lngFlag = PlayerPrefs.GetString("whichLang");
         Debug.Log("CHECKIGN CHAPTERS");
         // Index 0 is never changed here, so the first button keeps its scene state.
         for (int i = 1; i < chapterButtons.Length; i++)
